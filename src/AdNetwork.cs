@@ -211,6 +211,10 @@ public class AdNetwork : MonoBehaviour
 	
 	void SetImageOnGUI(Game game)
 	{
+		// The item SetGUI made for this game, found among the template's siblings even while the
+		// panel is hidden.
+		Transform item = GameItemPrefab.transform.parent.FindChild(game.Name+game.index);
+		item.GetComponent<UnityEngine.UI.RawImage>().texture = game.Image;
 	}
 	public void ItemClicked(string name)
 	{

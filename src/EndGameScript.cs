@@ -53,6 +53,7 @@ public class EndGameScript : MonoBehaviour
 		CheckForCharacterUnlocks();
 		if(Player.Instance.SHOWCOSTUMEUNLOCKED == 1)
 		{
+			Player.Instance.SHOWCOSTUMEUNLOCKED = 0;
 			GameObject.Find("GUIManager").GetComponent<GUIManager>().openScreenExplicitly(ScreenNameEnum.CostumeUnlocked);
 		}
 		

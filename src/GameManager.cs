@@ -78,6 +78,21 @@ public class GameManager : MonoBehaviour
 				
 				time = 0.0f;
 			}
+			
+			foreach(GameObject activeComponent in activeComponents)
+			{
+				activeComponent.transform.Translate(new Vector2(-componentSpeed * Time.deltaTime, 0));
+			}
+			
+			// Once the oldest piece's EndPoint is left of startPoint it is hidden and the next piece is
+			// placed after the last one.
+			if(activeComponents.Count > 0 && activeComponents[0].transform.FindChild("EndPoint").position.x < startPoint.position.x)
+			{
+				GameObject passed = activeComponents[0];
+				passed.SetActive(false);
+				RemoveFromActiveComponents(passed);
+				GenerateNextComponent(passed);
+			}
 		}
 	}
 
@@ -183,6 +198,11 @@ public class GameManager : MonoBehaviour
 					GenerateNextComponent();
 				}
 			}
+		}
+		else
+		{
+			// Resumes after every Start has run, so the GUI's first screen is already pushed.
+			Invoke("ContinueGameWorker", 0f);
 		}
 	}
 	

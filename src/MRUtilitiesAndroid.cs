@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
-using UnityEngine.SocialPlatforms.GameCenter;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.Advertisements;
 using ChartboostSDK;
 using UnionAssets.FLE;

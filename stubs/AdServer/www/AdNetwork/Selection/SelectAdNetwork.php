@@ -1,0 +1,1 @@
+AdNetwork><android>applovin</android><AdControl>4</AdControl><ShowAdmobAsBackup>YES</ShowAdmobAsBackup><ShowTransactionFailMessage>NO</ShowTransactionFailMessage><ShowNewRatePopUp>NO</ShowNewRatePopUp><RateControl>3</RateControl><DeveloperEmail>developer@example.com</DeveloperEmail></AdNetwork>

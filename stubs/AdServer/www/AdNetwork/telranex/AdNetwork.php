@@ -1,0 +1,1 @@
+<Games><Title>More games</Title><Game><Name>Sky Hopper</Name><Bundle>com.example.skyhopper</Bundle><Image>../blank.png</Image></Game><Game><Name>Reef Diver</Name><Bundle>com.example.reefdiver</Bundle><Image>../blank.png</Image></Game><Game><Name>Brick Pilot</Name><Bundle>com.example.brickpilot</Bundle><Image>../blank.png</Image></Game></Games>
