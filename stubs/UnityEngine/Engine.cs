@@ -164,7 +164,7 @@ namespace UnityEngine
 			foreach(Routine r in routines.ToArray())
 			{
 				if(!r.owner || !r.owner.gameObject.activeInHierarchy) routines.Remove(r);
-				else if(r.frame < frame && (r.wait is WaitForEndOfFrame) == endOfFrame && !(r.wait is WaitForSeconds && Time.time < r.until))
+				else if((r.frame < frame || endOfFrame) && (r.wait is WaitForEndOfFrame) == endOfFrame && !(r.wait is WaitForSeconds && Time.time < r.until))
 				{
 					routines.Remove(r);
 					Step(r);
