@@ -30,7 +30,6 @@ public class GooglePurchaseTemplate
 
 public class GoogleProductTemplate
 {
-	public string SKU;
 	public string title;
 	public string originalJson;
 }
@@ -68,7 +67,7 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 	{
 		Engine.Later(() =>
 		{
-			foreach(string SKU in products) inventory.products.Add(new GoogleProductTemplate { SKU = SKU, title = SKU, originalJson = "{\"productId\":\"" + SKU + "\"}" });
+			foreach(string SKU in products) inventory.products.Add(new GoogleProductTemplate { title = SKU, originalJson = "{\"productId\":\"" + SKU + "\"}" });
 			Answer(ActionRetrieveProducsFinished, new BillingResult(0, "Inventory refresh successful."));
 		});
 	}

@@ -40,8 +40,8 @@ namespace UnityEngine
 
 	public struct Rect
 	{
-		public float x, y, width, height;
-		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+		public float width, height;
+		public Rect(float x, float y, float width, float height) { this.width = width; this.height = height; }
 	}
 
 	public struct LayerMask
@@ -84,7 +84,7 @@ namespace UnityEngine
 	{
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, LowerCenter }
+	public enum TextAnchor { UpperCenter }
 
-	public enum TextureFormat { RGB24, RGBA32 }
+	public enum TextureFormat { RGB24 }
 }
