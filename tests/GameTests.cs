@@ -267,7 +267,7 @@ public class GameTests
 		Rigidbody2D body = Play.Get<Rigidbody2D>("Boy");
 		float before = body.velocity.y;
 		p.Do("key space");
-		Assert.Equal(before + 500 / 60f + Physics2D.gravity / 60, body.velocity.y, 2);
+		Assert.Equal(before + 500 / 60f - 9.81f / 60, body.velocity.y, 2);
 		string held = p.Do("wait 0.5", "press", "wait 0.2");
 		Assert.Matches("applied one(.|\n)*applied two(.|\n)*applied three", held);
 		Assert.True(body.transform.position.y > -1.66f);

@@ -46,7 +46,7 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
-		public static float gravity = -9.81f;
+		const float gravity = -9.81f;
 		static HashSet<(BoxCollider2D, BoxCollider2D)> touching = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 
 		/// <summary>The first active box on a layer of the mask within radius of point.</summary>
