@@ -231,9 +231,8 @@ public class GameTests
 		Play p = new Play(Play.Hazardless);
 		Play.NoTutorials();
 		Player.Instance.OwnCharacter("cowboy");
-		SpriteRenderer sprite = null;
 		p.Do("click Store SelectCostume cowboy", "click GUIManager RestartGame", "wait 0.1");
-		sprite = Play.Get<SpriteRenderer>("Camel");
+		SpriteRenderer sprite = Play.Get<SpriteRenderer>("Camel");
 		Assert.Equal("cowboy_idle", sprite.sprite.name);
 		p.Do("click GameManager StartGame", "wait 0.15");
 		Assert.StartsWith("cowboy_run", sprite.sprite.name);
