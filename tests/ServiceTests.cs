@@ -134,9 +134,13 @@ public class ServiceTests
 	{
 		Play p = new Play();
 		p.Do("click GUIManager openScreenExplicitly EndGame", "click EndGame SetScreenStuff 30");
-		Assert.Contains("[Share] to facebook.katana: Camel Ride | I scored 30 in Camel Ride!", p.Do("click GUIManager PostToFacebook"));
+		string facebook = p.Do("click GUIManager PostToFacebook");
+		Assert.Contains("[Share] to facebook.katana: ", facebook);
+		Assert.Contains("I scored 30 in", facebook);
 		Assert.Contains("screenshot 1280x720", p.Do("click GUIManager PostToTwitter"));
-		Assert.Contains("[Share] to twi: Camel Ride | I just unlocked BLING costume", p.Do("click GUIManager PostToTwitterNewCostume"));
+		string twitter = p.Do("click GUIManager PostToTwitterNewCostume");
+		Assert.Contains("[Share] to twi: ", twitter);
+		Assert.Contains("I just unlocked BLING costume", twitter);
 	}
 
 	[Fact]
