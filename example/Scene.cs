@@ -57,6 +57,8 @@ public static class Scene
 		gui.panels = new List<GameObject>();
 		gui.SoundOn = new Sprite("SoundOn");
 		gui.SoundOff = new Sprite("SoundOff");
+		gui.buttonSoundObject = Make("ButtonSound", gui.transform);
+		gui.buttonSoundObject.AddComponent<AudioSource>();
 		foreach(ScreenNameEnum screen in Enum.GetValues(typeof(ScreenNameEnum)))
 		{
 			GameObject panel = Make(screen.ToString(), canvas);

@@ -138,7 +138,11 @@ public class AdNetwork : MonoBehaviour
 					Games.Add(newGame);
                 }
 				// SetGUI must run before FetchImages, because each image is attached to an item
-				// that SetGUI creates.
+				// that SetGUI creates; both wait until Update has found the panel.
+				while(!foundGUI)
+				{
+					yield return null;
+				}
 				SetGUI();
 				FetchImages();
             }

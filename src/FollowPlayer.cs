@@ -34,8 +34,7 @@ public class FollowPlayer : MonoBehaviour {
 	{
 		if(!gameManager.gameRunning) return;
 		Vector3 temp = thisTransform.position;
-		// Using smoothDeltaTime as the smooth time makes the lag about one frame long.
-		temp.x = Mathf.SmoothDamp(thisTransform.position.x, target.position.x+xDiff, ref velocity.x, Time.smoothDeltaTime);
+		temp.x = Mathf.SmoothDamp(thisTransform.position.x, target.position.x+xDiff, ref velocity.x, smoothTime);
 		
 		thisTransform.position = temp;
 	}

@@ -12,7 +12,7 @@ public class GUIManager : MonoBehaviour
 	
 	
 	
-	private GameObject buttonSoundObject;
+	public GameObject buttonSoundObject;
 
 	public bool shown = false;
 	
@@ -69,7 +69,8 @@ public class GUIManager : MonoBehaviour
 	
 	public void btnBack()
 	{
-		// Popping the last panel leaves the stack empty, and showCurrentPanel then throws.
+		// The last panel stays, so the stack is never left empty.
+		if(navPanel.Count == 1) return;
 		GameObject lastPush = navPanel.Pop();
 		
 		lastPush.SetActive(false);

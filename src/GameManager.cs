@@ -292,13 +292,10 @@ public class GameManager : MonoBehaviour
 		// Clear the flag first so any later reload starts a fresh run.
 		PlayerPrefs.SetInt("continue", 0);
 		score = PlayerPrefs.GetInt("continueScore");
-		
-		// This writes to the label held before the rebind below; later updates go to the gameplay
-		// label.
-		lblScore.text = score.ToString();
 
 		_GUI.openScreenExplicitly(ScreenNameEnum.GamePlay);
 		lblScore = GameObject.Find("lblScoreGameplay").GetComponent<Text>();
+		lblScore.text = score.ToString();
 
 		continueGame.SetActive(true);
 

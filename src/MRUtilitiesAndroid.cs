@@ -148,7 +148,6 @@ public class MRUtilitiesAndroid : MonoBehaviour {
 				   Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork) {
 					if(!PlayerPrefs.HasKey("pushregid")) {
 						GoogleCloudMessageService.instance.RgisterDevice();
-						PlayerPrefs.SetInt("pushregid" , 1);
 					}
 				}
 			} else {
@@ -232,7 +231,8 @@ public class MRUtilitiesAndroid : MonoBehaviour {
 	
 	//IAP
 	static void OnProductPurchased (BillingResult result) {
-		GUIManager guiManager = GameObject.Find("GUIManager").GetComponent<GUIManager>();
+		GameObject guiObject = GameObject.Find("GUIManager");
+		GUIManager guiManager = guiObject ? guiObject.GetComponent<GUIManager>() : null;
 		
 		if(result.isSuccess) {
 			//Processing Purchased
@@ -276,7 +276,13 @@ public class MRUtilitiesAndroid : MonoBehaviour {
 	
 	
 	static void OnProcessingPurchasedProduct(GooglePurchaseTemplate purchase) {	
-		GUIManager guiManager = GameObject.Find("GUIManager").GetComponent<GUIManager>();
+		GameObject guiObject = GameObject.Find("GUIManager");
+		GUIManager guiManager = guiObject ? guiObject.GetComponent<GUIManager>() : null;
+		
+		// Without the GUI only a test purchase is handled; the others come back as Already Owned.
+		if(!guiManager && purchase.SKU != MRUtilitiesAndroid.TEST_PURCHASED) {
+			return;
+		}
 		
 		if(purchase.SKU == MRUtilitiesAndroid.REMOVE_ADS) {
 			guiManager.RemoveAdsSuccess();
@@ -305,7 +311,7 @@ public class MRUtilitiesAndroid : MonoBehaviour {
 			guiManager.CostumeUnlockedSuccessfully("boss");
 			AndroidMessage.Create("Purchase Succesful", "You Unlocked BOSS Costume!");
 		} else {
-			if(purchase.SKU == MRUtilitiesAndroid.TEST_PURCHASED) {
+			if(purchase.SKU == MRUtilitiesAndroid.TEST_PURCHASED && guiManager) {
 				guiManager.TestPurchaseSuccessful();
 			}
 			//Consume the Product
@@ -317,11 +323,12 @@ public class MRUtilitiesAndroid : MonoBehaviour {
 	
 	static void OnProductConsumed(BillingResult result) {
 		
-		GUIManager guiManager = GameObject.Find("GUIManager").GetComponent<GUIManager>();
+		GameObject guiObject = GameObject.Find("GUIManager");
+		GUIManager guiManager = guiObject ? guiObject.GetComponent<GUIManager>() : null;
 		
 		if(result.isSuccess) {
 			OnProcessingConsumeProduct(result.purchase);
-		} else {
+		} else if(guiManager) {
 			guiManager.InAppPurchaseFailed();
 		}
 		Debug.Log("Cousume Responce: " + result.response.ToString() + " " + result.message);
@@ -396,7 +403,8 @@ public class MRUtilitiesAndroid : MonoBehaviour {
 	}
 	
 	private void OnRegstred() {
-		
+		// Saved only once registered, so a failed registration is tried again on the next launch.
+		PlayerPrefs.SetInt("pushregid" , 1);
 		StartCoroutine(SendRegistrationIDToServer(GoogleCloudMessageService.instance.registrationId));
 	}
 	
@@ -629,12 +637,15 @@ public class MRUtilitiesAndroid : MonoBehaviour {
 	}
 	
 	public void HideSmartBanner() {
-		smartBanner.Hide();
+		// No banner is made while ads are off or admob is in test mode.
+		if(smartBanner != null) {
+			smartBanner.Hide();
+		}
 	}
 	
 	public void ShowSmartBanner() {
 		
-		if(Player.Instance.SHOWADS == 1) {
+		if(Player.Instance.SHOWADS == 1 && smartBanner != null) {
 			smartBanner.Show();
 		}
 	}

@@ -19,6 +19,8 @@ public class GameTests
 		Assert.Equal("Screens: GamePlay, Loader", p.Screens());
 		p.Do("click GUIManager btnBack");
 		Assert.Equal("Screens: GamePlay", p.Screens());
+		p.Do("click GUIManager btnBack");
+		Assert.Equal("Screens: GamePlay", p.Screens());
 	}
 
 	[Fact]

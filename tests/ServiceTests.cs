@@ -60,6 +60,14 @@ public class ServiceTests
 		string test = p.Do("click GUIManager openScreenExplicitly Loader", "click MRUtilities purchase android.test.purchased", "wait 0.1");
 		Assert.Contains("[Billing] android.test.purchased consumed", test);
 		Assert.Equal("Screens: EndGame", p.Screens());
+		Object.Destroy(Play.Find("GUIManager"));
+		AndroidInAppPurchaseManager.instance.SetTestAnswer(MRUtilitiesAndroid.TEST_PURCHASED, true);
+		Assert.Contains("[Billing] android.test.purchased consumed", p.Do("click MRUtilities purchase android.test.purchased", "wait 0.1"));
+
+		p = new Play(level => { if(level == 0) Play.Get<MRUtilitiesAndroid>("MRUtilities").admobTestMode = true; });
+		AndroidInAppPurchaseManager.instance.SetTestAnswer(MRUtilitiesAndroid.REMOVE_ADS, true);
+		p.Do("click GUIManager btnRemoveAdsClicked", "wait 0.1");
+		Assert.Equal(0, Player.Instance.SHOWADS);
 	}
 
 	[Fact]
@@ -114,6 +122,13 @@ public class ServiceTests
 		string click = p.Do("click AdNetwork ItemClicked Reef Diver1");
 		Assert.Contains("[Phone] opens market://details?id=com.example.reefdiver", click);
 		Assert.Contains("AdNetwork/telranex/LogClick.php?requestFrom=com.evvirio.lcp&clickedName=com.example.reefdiver", click);
+
+		// The list comes before the panel is in the scene.
+		p = new Play(level => { if(level == 1) Play.Find("AdNetworkGUI").SetActive(false); });
+		p.Do("wait 0.1");
+		Play.Find("AdNetworkGUI").SetActive(true);
+		p.Do("wait 0.1");
+		Assert.Equal("blank.png", Play.Get<RawImage>("Brick Pilot2").texture.name);
 	}
 
 	[Fact]
