@@ -83,7 +83,7 @@ public class AdNetwork : MonoBehaviour
     {
 		// The result is thrown away; item names are Name followed by index, so "Foo" at index 2
 		// matches the object named "Foo2".
-		Games.Find(asd=> asd.Name+asd.index == centeredObject.name);
+		Games.Find(game=> game.Name+game.index == centeredObject.name);
     }
 	
 	IEnumerator FetchAdNetwork()
@@ -223,7 +223,7 @@ public class AdNetwork : MonoBehaviour
 	public void ItemClicked(string name)
 	{
 		// If no game matches, toOpen is null and the next line throws before the click is logged.
-		Game toOpen = Games.Find(asd=>asd.Name+asd.index == name);
+		Game toOpen = Games.Find(game=>game.Name+game.index == name);
 		Application.OpenURL("market://details?id="+toOpen.Bundle);
         StartCoroutine(LogClick(toOpen));
 	}

@@ -121,7 +121,7 @@ public class GUIManager : MonoBehaviour
 	
 	public void openScreenExplicitly(ScreenNameEnum screenName)
 	{
-		GameObject foundPanel = panels.Find(asd=>asd.GetComponent<ScreenName>().screenName == screenName);
+		GameObject foundPanel = panels.Find(panel=>panel.GetComponent<ScreenName>().screenName == screenName);
 		// Screens are compared by object name; a screen already on top is not pushed again.
 		if(navPanel.Peek().name != foundPanel.name)
 		{
