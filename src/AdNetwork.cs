@@ -131,10 +131,9 @@ public class AdNetwork : MonoBehaviour
 					newGame.Name = itemNode["Name"].InnerText;
 					newGame.Bundle = itemNode["Bundle"].InnerText;
 					newGame.ImageURL = itemNode["Image"].InnerText;
-                    Game g = newGame;
                     // Index is the position in the reply, so two games with the same Name still
                     // get distinct object names.
-                    g.index = index++;
+                    newGame.index = index++;
 					Games.Add(newGame);
                 }
 				// SetGUI must run before FetchImages, because each image is attached to an item

@@ -88,8 +88,7 @@ public class GUIManager : MonoBehaviour
 	{
 		get
 		{
-			GameObject aPanel = navPanel.Peek();
-			return aPanel;
+			return navPanel.Peek();
 		}
 		set
 		{
