@@ -27,8 +27,8 @@ public class BoyController : MonoBehaviour, IEventSystemHandler {
 	void Update () {
 		if (Input.GetKeyDown("space"))
         {
-			// The space key pushes with 500 at any height, without the ground check below.
-			this.rigidbody2D.AddForce(new Vector2(0, 500));
+			// The space key pushes with jumpForce at any height, without the ground check below.
+			this.rigidbody2D.AddForce(new Vector2(0, jumpForce));
 		}
         if(isPressing)
         {
